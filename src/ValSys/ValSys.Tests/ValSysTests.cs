@@ -73,6 +73,9 @@ namespace ValSys.Tests
             Assert.Equal("PLANT_ID=1 NAME=PLANT_LNG; PLANT_ID=3 NAME=East; ", Records(valsys.GetValue(ValSysGDEnum.PLANT, "", "1,3")));
             Assert.Equal("NAME=PLANT_LNG; NAME=South; NAME=East; ", Records(valsys.GetValue(ValSysGDEnum.PLANT, "NAME", "")));
             Assert.Null(valsys.GetValue(ValSysGDEnum.PLANT, "", "9"));
+            //Neither list is read as SQL: a name where an ID belongs matches nothing, a missing comma is refused.
+            Assert.Null(valsys.GetValue(ValSysGDEnum.PLANT, "", "South"));
+            Assert.Throws<ArgumentException>(() => valsys.GetValue(ValSysGDEnum.PLANT, "PLANT_ID NAME", ""));
         }
 
         [Theory]

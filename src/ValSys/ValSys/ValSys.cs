@@ -1,6 +1,7 @@
 using System;
 using System.Data.Common;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 
 namespace ValSys
 {
@@ -58,6 +59,17 @@ namespace ValSys
 
                 //If there is no column defined then assume all.
                 if (sColumnName == "") sColumnName = " * ";
+                //Only column names may reach the query.
+                else if (!Regex.IsMatch(sColumnName, @"^\s*(\*|\w+(\s*,\s*\w+)*)\s*$"))
+                    throw new ArgumentException("Not a list of column names: " + sColumnName, "sColumnName");
+
+                //The requested records reach the query as parameters, one for each ID.
+                string[] sRecordIDs = sRequestedRecord.Split(',');
+                if (sRequestedRecord != "")
+                {
+                    sRequestedRecord = "@ID0";
+                    for (int i = 1; i < sRecordIDs.Length; i++) sRequestedRecord += ",@ID" + i;
+                }
 
                 //Set the query string to blank first
                 sQuery = "";
@@ -208,6 +220,14 @@ namespace ValSys
 
                 dbCommand = ValSysDBConn.CreateCommand();
                 dbCommand.CommandText = sQuery;
+                if (sRequestedRecord != "")
+                    for (int i = 0; i < sRecordIDs.Length; i++)
+                    {
+                        DbParameter dbParameter = dbCommand.CreateParameter();
+                        dbParameter.ParameterName = "@ID" + i;
+                        dbParameter.Value = sRecordIDs[i].Trim();
+                        dbCommand.Parameters.Add(dbParameter);
+                    }
 
                 dbReader = dbCommand.ExecuteReader();
 

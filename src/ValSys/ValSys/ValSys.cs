@@ -14,7 +14,6 @@ namespace ValSys
         private DbCommand dbCommand;
         private DbDataReader dbReader;
         public string sQuery = string.Empty;
-        private ADODB.Recordset rsRecordset;
         private static DbProviderFactory dbfactory = DbProviderFactories.GetFactory("System.Data.OleDb");
         private static DbConnection ValSysDBConn = dbfactory.CreateConnection();
         #endregion
